@@ -277,7 +277,9 @@ public class Game_Tests
 		Play_Until(() => !Work.Active_Bar);
 		Assert.False(check_1.Loading_Bar.activeSelf);
 		Assert.True(check_1.Doors[0].GetComponent<Animator>().enabled);
-		Assert.False(head.GetComponent<Camera_Rotater>().enabled);
+		float turn = head.eulerAngles.y;
+		Example.Play(0.1f);
+		Assert.True(turn > 0 && turn == head.eulerAngles.y);
 		Assert.False(body.GetChild(0).gameObject.activeSelf);
 		Assert.False(body.GetChild(2).gameObject.activeSelf);
 		Assert.False(screen.activeSelf);
