@@ -427,7 +427,7 @@ public class Enemy_Controller : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Enemy_Killed is called on every call of this method. Only the tag change is guarded by
+	/// Enemy_Killed is called only on the first call of this method, with the tag change guarded by
 	/// Death.
 	/// </summary>
 	public void Died()
@@ -450,10 +450,9 @@ public class Enemy_Controller : MonoBehaviour {
 		{
 			this.gameObject.tag = "Untagged";
 			Death = true;
+			Game_Controller.Instance.Enemy_Killed ();
 		}
 
-
-		Game_Controller.Instance.Enemy_Killed ();
 		
 		// The object is removed 5 s later, which leaves time for the death animation.
 		Destroy (this.gameObject,5f);

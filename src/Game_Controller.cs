@@ -88,8 +88,8 @@ public class Game_Controller : MonoBehaviour {
 	{
 		Fader.SetActive (true);
 		print ("Level_Complete");
-		// Unlocks the next index. Next writes the same value again and also sets Level.
-		PlayerPrefs.SetInt("Unlocked_Level",Level_No + 1);  
+		// Unlocks the next index, keeping a higher one. Next does the same and also sets Level.
+		PlayerPrefs.SetInt("Unlocked_Level",Mathf.Max(Level_No + 1, PlayerPrefs.GetInt("Unlocked_Level", 0)));  
 
 		// The extra n_next object is shown only after levels 10 and 11.
 		if (Level_No == 10 || Level_No == 11) {
@@ -185,7 +185,7 @@ public class Game_Controller : MonoBehaviour {
 		Play_Sound ();
 		Time.timeScale = 1;
 
-		PlayerPrefs.SetInt("Unlocked_Level",Level_No + 1); 
+		PlayerPrefs.SetInt("Unlocked_Level",Mathf.Max(Level_No + 1, PlayerPrefs.GetInt("Unlocked_Level", 0))); 
 		PlayerPrefs.SetInt ("Level", Level_No + 1);
 		Application.LoadLevel (Application.loadedLevel);
 

@@ -28,7 +28,7 @@ public class RCC_CameraOrbit : MonoBehaviour {
 
 		// Looked up by the Gun tag every frame, so the camera follows whichever object carries
 		// that tag.
-		target = GameObject.FindWithTag ("Gun").transform;
+		target = GameObject.FindWithTag ("Gun")?.transform;
 		
 		if(target)
 		{

@@ -337,6 +337,7 @@ namespace UnityEngine
 	{
 		public const float Rad2Deg = (float)(180 / Math.PI);
 		public static float Clamp(float value, float min, float max) => Math.Max(min, Math.Min(max, value));
+		public static int Max(int a, int b) => Math.Max(a, b);
 	}
 
 	public static class Random

@@ -84,6 +84,10 @@ public class Game_Tests
 		Assert.False(Game.LC_Panel.activeSelf);
 		Example.Play(0.1f);
 		Assert.True(Game.LC_Panel.activeSelf);
+		Load(0);
+		PlayerPrefs.SetInt("Unlocked_Level", 2);
+		Game.Level_Complete();
+		Assert.Equal(2, PlayerPrefs.GetInt("Unlocked_Level"));
 	}
 
 	[Fact]
@@ -313,6 +317,8 @@ public class Game_Tests
 		Input.Axes["Mouse Y"] = 100;
 		Example.Play(0.1f);
 		Assert.Equal(-20, cam.eulerAngles.x);
+		gun.gameObject.SetActive(false);
+		Example.Play(0.1f);
 	}
 
 	[Fact]
