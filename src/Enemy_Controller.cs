@@ -159,7 +159,7 @@ public class Enemy_Controller : MonoBehaviour {
 	public void Set_Collider_Active(string Obj)
 	{
 
-		Disactive_All__Colliders ();
+		Deactivate_All_Colliders ();
 
 
 		if(Obj == "Bat")
@@ -175,7 +175,7 @@ public class Enemy_Controller : MonoBehaviour {
 	public void Set_Collider_Off(string Obj)
 	{
 
-		Disactive_All__Colliders ();
+		Deactivate_All_Colliders ();
 
 		if(Obj == "Bat")
 		{
@@ -185,7 +185,7 @@ public class Enemy_Controller : MonoBehaviour {
 
 	}
 
-	void Disactive_All__Colliders()
+	void Deactivate_All_Colliders()
 	{
 		Bat.GetComponent<BoxCollider> ().enabled = false;
 
