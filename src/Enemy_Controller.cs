@@ -282,10 +282,10 @@ public class Enemy_Controller : MonoBehaviour {
 
 		// The bullet is pushed along the enemy's forward axis, not the aim point's, and is put on
 		// the Enemy layer.
-		GameObject Gun = Instantiate (Bullet,Aim_Point.transform.position,Aim_Point.transform.rotation) as GameObject;
+		GameObject Fired_Bullet = Instantiate (Bullet,Aim_Point.transform.position,Aim_Point.transform.rotation);
 		Muzzle.SetActive (true);
-		Gun.GetComponent<Rigidbody> ().AddForce (gameObject.transform.forward * 400, ForceMode.Force);
-		Gun.layer = LayerMask.NameToLayer ("Enemy");
+		Fired_Bullet.GetComponent<Rigidbody> ().AddForce (gameObject.transform.forward * 400, ForceMode.Force);
+		Fired_Bullet.layer = LayerMask.NameToLayer ("Enemy");
 		gameObject.GetComponent<AudioSource> ().PlayOneShot (Fire_Sound); 
 		
 	}
@@ -309,7 +309,7 @@ public class Enemy_Controller : MonoBehaviour {
 		}
 
 		// A remainingDistance of exactly 0 skips both branches, so nothing changes on that frame.
-		if (Alert && !Death && (E_Nav.isActiveAndEnabled) && E_Nav.remainingDistance != 0 && !Reached) { 
+		if (Alert && !Death && E_Nav.isActiveAndEnabled && E_Nav.remainingDistance != 0 && !Reached) { 
 			
 			if (E_Nav.enabled && E_Nav.remainingDistance > Dis_Val) {
 
