@@ -37,7 +37,7 @@ public class Game_Controller : MonoBehaviour {
 
 		Levels [Level_No].SetActive (true);
 
-		LevelText.text =  LevelDescriptions[Level_No].ToString();
+		LevelText.text =  LevelDescriptions[Level_No];
 
 		Player.transform.position = Player_Spawn_Pos [Level_No].transform.position;
 		Player.transform.rotation = Player_Spawn_Pos [Level_No].transform.rotation;

@@ -153,18 +153,18 @@ public class Gate_Opener : MonoBehaviour {
             Cams = GameObject.FindGameObjectsWithTag("Camera");    
         }
         if (Cams.Length != 0) {
-            foreach ( GameObject _cams in Cams) {
-                _cams.transform.GetChild(0).gameObject.GetComponent<Camera_Rotater>().enabled = false;
-                _cams.transform.GetChild(0).GetChild(0).GetChild(0).GetChild(0).gameObject.SetActive(false);
-                if (_cams.transform.GetChild(0).gameObject.GetComponent<Camera_Rotater>().Active_Cam) {
-                    _cams.transform.GetChild(0).GetChild(0).GetChild(0).GetChild(2).gameObject.SetActive(false);
+            foreach ( GameObject Cam in Cams) {
+                Cam.transform.GetChild(0).gameObject.GetComponent<Camera_Rotater>().enabled = false;
+                Cam.transform.GetChild(0).GetChild(0).GetChild(0).GetChild(0).gameObject.SetActive(false);
+                if (Cam.transform.GetChild(0).gameObject.GetComponent<Camera_Rotater>().Active_Cam) {
+                    Cam.transform.GetChild(0).GetChild(0).GetChild(0).GetChild(2).gameObject.SetActive(false);
 
                     Screen = GameObject.FindGameObjectsWithTag("Screen");
 
                     if (Screen.Length > 0) {
                         foreach (GameObject screen in Screen) {
                             // A screen is matched to a camera by the name of its render texture.
-                            if (_cams.transform.GetChild(0).GetChild(0).GetChild(0).GetChild(2).gameObject.GetComponent<Camera>().targetTexture.name == screen.GetComponent<MeshRenderer>().material.mainTexture.name) {
+                            if (Cam.transform.GetChild(0).GetChild(0).GetChild(0).GetChild(2).gameObject.GetComponent<Camera>().targetTexture.name == screen.GetComponent<MeshRenderer>().material.mainTexture.name) {
                                 screen.SetActive(false);
                             }                            
                         }

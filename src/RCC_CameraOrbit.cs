@@ -39,13 +39,13 @@ public class RCC_CameraOrbit : MonoBehaviour {
 			
 			y = ClampAngle (y, yMinLimit,yMaxLimit);
 			
-			Quaternion rotation_S = Quaternion.Euler (y, x, 0);
+			Quaternion rotation = Quaternion.Euler (y, x, 0);
 			// The camera sits distance behind the target, offset 0.2 left and 0.2 up in the
 			// orbit's rotated frame.
-			Vector3 position = (rotation_S * new Vector3(-0.2f, 0.2f, -distance)) + target.position;
+			Vector3 position = (rotation * new Vector3(-0.2f, 0.2f, -distance)) + target.position;
 
 
-			transform.rotation = rotation_S;
+			transform.rotation = rotation;
 				transform.position = position;
 		}
 	}
