@@ -11,7 +11,7 @@ public class Gate_Opener : MonoBehaviour {
     public GameObject[] Enemies;
     public GameObject[] Doors;
     public GameObject[] Objs_toActive;
-    private GameObject[] Screen;
+    private GameObject[] Screens;
     public GameObject[] Cams;
     public bool Active_Chk;
     public bool Door_Chk;
@@ -159,10 +159,10 @@ public class Gate_Opener : MonoBehaviour {
                 if (Cam.transform.GetChild(0).gameObject.GetComponent<Camera_Rotater>().Active_Cam) {
                     Cam.transform.GetChild(0).GetChild(0).GetChild(0).GetChild(2).gameObject.SetActive(false);
 
-                    Screen = GameObject.FindGameObjectsWithTag("Screen");
+                    Screens = GameObject.FindGameObjectsWithTag("Screen");
 
-                    if (Screen.Length > 0) {
-                        foreach (GameObject screen in Screen) {
+                    if (Screens.Length > 0) {
+                        foreach (GameObject screen in Screens) {
                             // A screen is matched to a camera by the name of its render texture.
                             if (Cam.transform.GetChild(0).GetChild(0).GetChild(0).GetChild(2).gameObject.GetComponent<Camera>().targetTexture.name == screen.GetComponent<MeshRenderer>().material.mainTexture.name) {
                                 screen.SetActive(false);
